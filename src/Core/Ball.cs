@@ -1,6 +1,5 @@
 using System;
 using Core;
-using Plugins;
 using UnityEngine;
 
 namespace Core

@@ -1,5 +1,4 @@
 using System;
-using Assets.EffectPerformers;
 using Core;
 using UnityEngine;
 

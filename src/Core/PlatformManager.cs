@@ -1,4 +1,3 @@
-using Assets.EffectPerformers;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,13 @@
+namespace Core
+{
+    public enum GameModeEvent
+    {
+        IsPolicySigned,
+        FirstLaunch,
+        CoinsCountChanged,
+        ScoreChanged,
+        LandedOnPaparazzi,
+        ScoreRegistered,
+        DebugString
+    }
+}

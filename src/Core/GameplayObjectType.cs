@@ -1,0 +1,8 @@
+namespace Core
+{
+    public enum GameplayObjectType
+    {
+        FootBallPlayer1,
+        Paparazzi1
+    }
+}

@@ -1,0 +1,8 @@
+namespace Core
+{
+    public enum GiftType
+    {
+        Coins,
+        Skin
+    }
+}

@@ -1,0 +1,9 @@
+namespace Core
+{
+    public enum SettingsParameter
+    {
+        Music,
+        Sound,
+        Vibro
+    }
+}

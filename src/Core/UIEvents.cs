@@ -1,0 +1,9 @@
+namespace Core
+{
+    public enum UIEvents
+    {
+        MusicButtonClicked,
+        SoundsButtonClicked,
+        VibroButtonClicked
+    }
+}

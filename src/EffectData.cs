@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class EffectData
+{
+    public EffectType effectType;
+    public GameObject prefab;
+}

@@ -1,0 +1,9 @@
+public enum GameDataKeys
+{
+    Coin,
+    CoinAdded,
+    HighScore,
+    LandedOnPaparazziTimes,
+    CurrentLetter,
+    CurrentSkin
+}

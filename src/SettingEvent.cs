@@ -1,0 +1,6 @@
+public enum SettingEvent
+{
+    IsMusicEnabledValueChanged,
+    IsSoundEnabledValueChanged,
+    IsVibroEnabledValueChanged
+}

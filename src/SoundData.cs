@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SoundData
+{
+    public SoundTitle title;
+    public AudioClip audioClip;
+}
