@@ -18,10 +18,13 @@ namespace Core
         public SettingsController()
         {
             // On the first launch nothing is loaded, so all three settings keep their default of
-            // true; the flag is set so later launches read the stored values.
+            // true; the defaults and the flag are stored so later launches read the stored values.
             if (!GameDataRepository<GameModeEvent>.GetBool(GameModeEvent.FirstLaunch))
             {
                 GameDataRepository<GameModeEvent>.SaveBool(GameModeEvent.FirstLaunch,true);
+                SaveParameter(SettingsParameter.Music, _isMusicEnabled);
+                SaveParameter(SettingsParameter.Sound, _isSoundEnabled);
+                SaveParameter(SettingsParameter.Vibro, _isVibroEnabled);
 
             }
             else
