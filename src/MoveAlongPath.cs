@@ -2,7 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Holds a point list, a start index and a distance threshold for moving along a path.
+/// Moves through a list of points at a fixed speed, from the start index on; at the last point it
+/// wraps to the first when looped, else it stops there.
 /// </summary>
 public class MoveAlongPath : MonoBehaviour
 {
@@ -18,14 +19,18 @@ public class MoveAlongPath : MonoBehaviour
     private void Start()
     {
         currentPathPoint = startPoint;
+        currentTargetPoint = points[currentPathPoint];
     }
 
     private void Update()
     {
         var d = Vector3.Distance(transform.position, currentTargetPoint);
         // Arrival is treated as within 0.15 units of the target point.
-        if (d < smallEnoughNumber)
+        if (d < smallEnoughNumber && (_isLooped || currentPathPoint < points.Count - 1))
         {
+            currentPathPoint = (currentPathPoint + 1) % points.Count;
+            currentTargetPoint = points[currentPathPoint];
         }
+        transform.position = Vector3.MoveTowards(transform.position, currentTargetPoint, speed * Time.deltaTime);
     }
 }

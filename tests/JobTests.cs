@@ -165,6 +165,16 @@ public class JobTests
     }
 
     [Fact]
+    public void Environment_ScrollsWithPlatforms_StopsAtGameOver()
+    {
+        var game = Play($"{Start};frames 20;frames 20;{Miss};frames 30");
+        var statuses = game.Statuses;
+        Assert.Equal(0, Number(statuses[3], "environment z"));
+        Assert.True(Number(statuses[5], "environment z") < Number(statuses[4], "environment z"));
+        Assert.Equal(Number(statuses[^2], "environment z"), Number(game.Last, "environment z"));
+    }
+
+    [Fact]
     public void StoreOpensAndCloses_LeaderboardShown()
     {
         var game = Play("AcceptPolicyScreen;CloseGiftScreen;OpenStore;CloseStore;LeaderBoardClicked");
@@ -185,5 +195,27 @@ public class JobTests
     public void FrameTime_ShownAsText()
     {
         Assert.EndsWith("| gui 16.7 ms (60 fps)", Play("frames 120").Last);
+    }
+
+    [Fact]
+    public void Decoration_MovesThroughItsPoints_AndLoops()
+    {
+        // The next point is taken within 0.15 of the current one.
+        var positions = Play("frames 119;frames 30;frames 118;frames 30").Statuses
+            .Select(status => Regex.Match(status, @"decoration \((.*?)\)").Groups[1].Value.Split(", ").Select(float.Parse).ToArray()).ToList();
+        Assert.InRange(positions[1][0], 5.85f, 6);
+        Assert.InRange(positions[2][1], 2.85f, 3);
+        Assert.InRange(positions[3][0], -6, -5.5f);
+        Assert.InRange(positions[4][0], -4, -2);
+        Assert.InRange(positions[4][1], 0, 0.1f);
+    }
+
+    [Fact]
+    public void StoredBest_ShownAfterRelaunch_WhenRunDoesNotBeatIt()
+    {
+        var game = Play($"{Start};frames 80;{Miss}");
+        game.Launch($"PlayClicked;{Miss}");
+        Assert.Contains("| Best: 2 |", game.Statuses[0]);
+        Assert.Contains("| score 0 | coins 0 | Best: 2 |", game.Last);
     }
 }

@@ -80,6 +80,7 @@ namespace Core
             Application.targetFrameRate = 60;
 
             _highScore = GameDataRepository<GameDataKeys>.GetInt(GameDataKeys.HighScore);
+            GameEventsSystem<GameDataKeys, int>.Instance.Raise(GameDataKeys.HighScore, _highScore);
         }
 
         public void PrepareGame()

@@ -73,6 +73,8 @@ namespace Core
             }
 
             EffectsController = GameMode.instance.GetComponent<EffectsController>();
+            // The environment scrolls at the platforms' speed.
+            OnSpeedChanged += enviornmentController.updateSpeed;
 
             GenerateStartPlatforms();
         }
