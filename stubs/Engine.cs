@@ -70,7 +70,6 @@ namespace UnityEngine
             pendingStarts.Clear();
             coroutines.Clear();
             frameCount = 0;
-            Input.EndFrame();
             Input.Reset();
             GUI.labels.Clear();
             Application.quitRequested = false;

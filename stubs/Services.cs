@@ -61,6 +61,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
+            keysDown.Clear();
             currentTouches.Clear();
         }
 
