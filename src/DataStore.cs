@@ -1,3 +1,4 @@
+using System;
 using Core;
 using UnityEngine;
 
@@ -9,23 +10,32 @@ public class DataStore : MonoBehaviour
     private readonly GameDataRepository<GameDataKeys> _dataRepository = new GameDataRepository<GameDataKeys>();
     [SerializeField] private GameEvent _coinsCountChangedEvent;
     private int _coins;
+    private Action<int> _onCoinAdded;
+    private Action<int> _onCoinsCountChanged;
     
     private void Awake()
     {
         _coins = GameDataRepository<GameDataKeys>.GetInt(GameDataKeys.Coin); 
         // Adds to the stored total; the CoinsCountChanged handler below replaces it with an
         // absolute value instead.
-        GameEventsSystem<GameDataKeys,int>.Instance.Subscribe(GameDataKeys.CoinAdded, coinsCount => Add(coinsCount));
+        GameEventsSystem<GameDataKeys,int>.Instance.Subscribe(GameDataKeys.CoinAdded, _onCoinAdded = coinsCount => Add(coinsCount));
        
         GameEventsSystem<GameModeEvent,int>.Instance.Subscribe(
             GameModeEvent.CoinsCountChanged,
-            coinsCount =>
+            _onCoinsCountChanged = coinsCount =>
             {
                 _coins = coinsCount;
                 // Saved before raising the event so listeners read the new stored value.
                 GameDataRepository<GameDataKeys>.SaveInt(GameDataKeys.Coin, _coins);
                 _coinsCountChangedEvent?.Raise();
             });
+    }
+
+    private void OnDestroy()
+    {
+        // The event system outlives the scene, so a destroyed store stops listening.
+        GameEventsSystem<GameDataKeys,int>.Instance.Unsubscribe(GameDataKeys.CoinAdded, _onCoinAdded);
+        GameEventsSystem<GameModeEvent,int>.Instance.Unsubscribe(GameModeEvent.CoinsCountChanged, _onCoinsCountChanged);
     }
 
     public void Add(int value)

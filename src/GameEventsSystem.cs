@@ -30,6 +30,14 @@ public class GameEventsSystem<TKey, TValue>
         }
     }
 
+    public void Unsubscribe(TKey key, Action<TValue> listener)
+    {
+        if (_listeners.TryGetValue(key, out var listeners))
+        {
+            listeners.Remove(listener);
+        }
+    }
+
     public void Raise(TKey key, TValue value)
     {
         _lastValues[key] = value;

@@ -37,7 +37,7 @@ public class InputController : MonoBehaviour, IInputController
                     var horizontalDelta = normalizedTouch - _startTouchPosition;
                     // Eases towards the scaled drag from the touch start, not a delta added to the
                     // current position.
-                    ret = Vector3.Lerp(currentPosition, horizontalDelta * inputHorizontalMultiplayer, Time.deltaTime * horizontalSpeed);
+                    ret.x = Vector3.Lerp(currentPosition, horizontalDelta * inputHorizontalMultiplayer, Time.deltaTime * horizontalSpeed).x;
                     break; 
                 case TouchPhase.Canceled:
                     _controlFingerId = -1;

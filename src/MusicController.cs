@@ -23,6 +23,11 @@ public class MusicController: MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        GameEventsSystem<SettingEvent,bool>.Instance.Unsubscribe(SettingEvent.IsMusicEnabledValueChanged, OnMusicEnabledChanged);
+    }
+
     private void OnMusicEnabledChanged(bool isEnabled)
     {
         // Muting keeps playback running, so enabling music resumes without restarting the track.

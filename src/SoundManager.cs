@@ -29,9 +29,10 @@ public class SoundManager : MonoBehaviour
         } 
         else if (instance != this)
         {
-            // Destroy runs at frame end, so the duplicate still executes the rest of Awake this
-            // frame.
+            // Destroy runs at frame end, so the duplicate returns here rather than run the rest of
+            // Awake this frame.
             Destroy(gameObject);
+            return;
         }
         
         DontDestroyOnLoad(gameObject);

@@ -77,9 +77,9 @@ public class Spawner : MonoBehaviour
             for (var i = 0; i < cycleCount - _spawnedObjects.Count; i++)
             {
                 var platform = _pool.Obtain();
-                // Each new object goes one size step past the last, so a row needs at least one
-                // object or this throws.
-                var platformPositionTemp = _spawnedObjects[_spawnedObjects.Count - 1].transform.position;
+                // Each new object goes one size step past the last; a row that emptied starts again
+                // one step past its base.
+                var platformPositionTemp = _spawnedObjects.Count > 0 ? _spawnedObjects[_spawnedObjects.Count - 1].transform.position : _basePosition;
                 platformPositionTemp.z += objSize.y;
                 platform.transform.position = platformPositionTemp;
                 _spawnedObjects.Add(platform);

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop (Awake, deferred Start, Update, coroutines,
-// OnGUI) and time. Engine itself is the stand-in-only part a host calls to run frames.
+// OnGUI, OnDestroy) and time. Engine itself is the stand-in-only part a host calls to run frames.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ namespace UnityEngine
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal static readonly List<GameObject> destroyedObjects = new List<GameObject>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
 
         public static int frameCount { get; private set; }
@@ -58,6 +59,18 @@ namespace UnityEngine
             }
             GUI.labels.Clear();
             SendToRunning("OnGUI");
+            // Like Unity, a destroyed object's woken components get OnDestroy at the frame's end.
+            foreach (var destroyed in destroyedObjects.ToArray())
+            {
+                foreach (var component in destroyed.components.ToArray())
+                {
+                    if (component is MonoBehaviour behaviour && behaviour.awoken)
+                    {
+                        Send(behaviour, "OnDestroy");
+                    }
+                }
+            }
+            destroyedObjects.Clear();
             Input.EndFrame();
         }
 
@@ -69,6 +82,7 @@ namespace UnityEngine
             behaviours.Clear();
             pendingStarts.Clear();
             coroutines.Clear();
+            destroyedObjects.Clear();
             frameCount = 0;
             Input.Reset();
             GUI.labels.Clear();

@@ -28,6 +28,7 @@ namespace UnityEngine
             if (obj is GameObject gameObject)
             {
                 gameObject.destroyed = true;
+                Engine.destroyedObjects.Add(gameObject);
             }
             else if (obj is Component component)
             {

@@ -1,17 +1,21 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using Core;
 using UnityEngine;
 using Xunit;
 using static Program;
 
 /// <summary>
-/// The rules the jobs rest on, in process: each test starts the engine anew and gives PlayerPrefs
-/// a file of its own. Tests in one class never run at the same time.
+/// The rules the jobs rest on, in process: each test starts the engine anew, forgets the game's
+/// singletons and gives PlayerPrefs a file of its own. Tests in one class never run at the same time.
 /// </summary>
 public class RuleTests
 {
+    private static readonly FieldInfo SoundManagerInstance = typeof(SoundManager).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static);
+
     private enum TestKey
     {
         Raised,
@@ -22,6 +26,8 @@ public class RuleTests
     {
         Engine.Reset();
         Probe.Woken.Clear();
+        GameMode.instance = null;
+        SoundManagerInstance.SetValue(null, null);
         PlayerPrefs.path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "prefs.txt");
     }
 
@@ -146,6 +152,86 @@ public class RuleTests
 
         effects.Perform(EffectType.CoinsCollectedParticles, target, Vector3.zero);
         Assert.Equal(2, Probe.Woken.Count);
+    }
+
+    [Fact]
+    public void SecondScene_DuplicatesAndDestroyedObjectsStopListening()
+    {
+        GameMode.instance = Add<GameMode>(Inactive());
+        SoundManagerInstance.SetValue(null, Add<SoundManager>(Inactive()));
+        var coinsChanged = ScriptableObject.CreateInstance<GameEvent>();
+        var raised = 0;
+        coinsChanged.RegisterListener(() => raised++);
+        var store = Add<DataStore>(new GameObject(), ("_coinsCountChangedEvent", coinsChanged));
+        var duplicate = Inactive();
+        var music = Add<AudioSource>(duplicate);
+        Add<MusicController>(duplicate, ("_audioSource", music), ("_musicData", new List<MusicData>()));
+        var sound = Add<AudioSource>(duplicate);
+        Add<SoundManager>(duplicate, ("uiAudioSource", sound), ("gameAudioSource", sound));
+        var ads = Add<GoogleAdmobResolver>(duplicate);
+        var keeper = Add<ReferenceKeeper>(duplicate);
+        Add<GameMode>(duplicate);
+        duplicate.SetActive(true);
+        UnityEngine.Object.Destroy(store.gameObject);
+        Engine.Step();
+
+        Assert.NotSame(keeper, GameMode.ReferenceKeeper);
+        Assert.False(ads.IsReadyVideo());
+        GameEventsSystem<SettingEvent, bool>.Instance.Raise(SettingEvent.IsMusicEnabledValueChanged, false);
+        GameEventsSystem<SettingEvent, bool>.Instance.Raise(SettingEvent.IsSoundEnabledValueChanged, false);
+        GameEventsSystem<GameDataKeys, int>.Instance.Raise(GameDataKeys.CoinAdded, 5);
+        Assert.False(music.mute);
+        Assert.False(sound.mute);
+        Assert.Equal(0, raised);
+    }
+
+    [Fact]
+    public void Prepare_NoGiftToGive_ShowsTheMenu()
+    {
+        var program = Activator.CreateInstance(typeof(Program), true);
+        var ui = (UIController)typeof(Program).GetField("_ui", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(program);
+        Set(GameMode.instance.GetComponent<GiftsManager>(), "gifts", new List<GiftData>());
+        ui.MenuGroup.SetActive(false);
+
+        ui.AcceptPolicyScreen();
+        Assert.True(ui.MenuGroup.activeSelf);
+        Assert.False(ui.GiftScreen.activeSelf);
+    }
+
+    [Fact]
+    public void Spawner_RowEmptiedInOneFrame_StartsAgainAtItsBase()
+    {
+        var spawner = Inactive();
+        Add<Spawner>(spawner, ("prefab", Prefab("Piece")), ("speed", new Vector3(60, 0, 0)), ("reusePosition", new Vector3(10, 0, 0)),
+            ("axisToCheck", new[] { true, false, false }));
+        spawner.SetActive(true);
+        Engine.Frames(8);
+
+        var piece = Assert.Single(Probe.Woken);
+        Assert.True(piece.activeSelf);
+        Assert.Equal(2, piece.transform.position.x);
+    }
+
+    [Fact]
+    public void Steer_DragMovesOnlyAlongX()
+    {
+        var input = Add<InputController>(new GameObject(), ("touchesTargetCamera", Add<Camera>(new GameObject())));
+        var position = new Vector3(0, 2, 5);
+        Input.SetTouch(540, TouchPhase.Began);
+        input.GetNewPosition(position);
+        Input.SetTouch(1060, TouchPhase.Moved);
+
+        var moved = input.GetNewPosition(position);
+        Assert.True(moved.x > 0);
+        Assert.Equal(2, moved.y);
+        Assert.Equal(5, moved.z);
+    }
+
+    private static GameObject Inactive()
+    {
+        var gameObject = new GameObject();
+        gameObject.SetActive(false);
+        return gameObject;
     }
 
     /// <summary>

@@ -45,6 +45,10 @@ namespace Core
         private void Awake()
         {
             EnsureSingleton();
+            if (instance != this)
+            {
+                return;
+            }
 
             _musicController = GetComponent<MusicController>();
             _settingsController = new SettingsController();
@@ -115,6 +119,7 @@ namespace Core
                 else
                 {
                     Debug.Log("No gift found to show! ");
+                    _uIController.ShowMainMenu();
                 }
             }
             else
@@ -318,8 +323,8 @@ namespace Core
         #region Singleton
         private void EnsureSingleton()
         {
-            // A later duplicate destroys its own object, so only the first GameMode stays
-            // referenced.
+            // A later duplicate destroys its own object and Awake stops, so only the first GameMode
+            // stays referenced.
             if (instance == null)
             {
                 instance = this;

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -53,6 +54,8 @@ namespace Core
 
         public Text HighScoreLabel;
 
+        private Action<string> _showDebugString;
+
         public void Awake()
         {
             // Hiding the settings panel by disabling its Canvas stops it drawing but keeps its
@@ -62,10 +65,19 @@ namespace Core
             GameEventsSystem<SettingEvent, bool>.Instance.Subscribe(SettingEvent.IsSoundEnabledValueChanged, UpdateSettingsSoundIcon, true);
             GameEventsSystem<SettingEvent, bool>.Instance.Subscribe(SettingEvent.IsVibroEnabledValueChanged, UpdateSettingsVibroIcon, true);
             GameEventsSystem<GameDataKeys, int>.Instance.Subscribe(GameDataKeys.HighScore, UpdateHighScore, true);
-            GameEventsSystem<GameModeEvent, string>.Instance.Subscribe(GameModeEvent.DebugString, (s) =>
+            GameEventsSystem<GameModeEvent, string>.Instance.Subscribe(GameModeEvent.DebugString, _showDebugString = (s) =>
             {
                 DebugText.text = s;
             }, true);
+        }
+
+        private void OnDestroy()
+        {
+            GameEventsSystem<SettingEvent, bool>.Instance.Unsubscribe(SettingEvent.IsMusicEnabledValueChanged, UpdateSettingsMusicIcon);
+            GameEventsSystem<SettingEvent, bool>.Instance.Unsubscribe(SettingEvent.IsSoundEnabledValueChanged, UpdateSettingsSoundIcon);
+            GameEventsSystem<SettingEvent, bool>.Instance.Unsubscribe(SettingEvent.IsVibroEnabledValueChanged, UpdateSettingsVibroIcon);
+            GameEventsSystem<GameDataKeys, int>.Instance.Unsubscribe(GameDataKeys.HighScore, UpdateHighScore);
+            GameEventsSystem<GameModeEvent, string>.Instance.Unsubscribe(GameModeEvent.DebugString, _showDebugString);
         }
         
         public void ShowTermsAndConditions()
