@@ -10,7 +10,6 @@ public class DataStore : MonoBehaviour
     private readonly GameDataRepository<GameDataKeys> _dataRepository = new GameDataRepository<GameDataKeys>();
     [SerializeField] private GameEvent _coinsCountChangedEvent;
     private int _coins;
-    private Action<int> _onCoinAdded;
     private Action<int> _onCoinsCountChanged;
     
     private void Awake()
@@ -18,7 +17,7 @@ public class DataStore : MonoBehaviour
         _coins = GameDataRepository<GameDataKeys>.GetInt(GameDataKeys.Coin); 
         // Adds to the stored total; the CoinsCountChanged handler below replaces it with an
         // absolute value instead.
-        GameEventsSystem<GameDataKeys,int>.Instance.Subscribe(GameDataKeys.CoinAdded, _onCoinAdded = coinsCount => Add(coinsCount));
+        GameEventsSystem<GameDataKeys,int>.Instance.Subscribe(GameDataKeys.CoinAdded, Add);
        
         GameEventsSystem<GameModeEvent,int>.Instance.Subscribe(
             GameModeEvent.CoinsCountChanged,
@@ -34,7 +33,7 @@ public class DataStore : MonoBehaviour
     private void OnDestroy()
     {
         // The event system outlives the scene, so a destroyed store stops listening.
-        GameEventsSystem<GameDataKeys,int>.Instance.Unsubscribe(GameDataKeys.CoinAdded, _onCoinAdded);
+        GameEventsSystem<GameDataKeys,int>.Instance.Unsubscribe(GameDataKeys.CoinAdded, Add);
         GameEventsSystem<GameModeEvent,int>.Instance.Unsubscribe(GameModeEvent.CoinsCountChanged, _onCoinsCountChanged);
     }
 
