@@ -176,7 +176,7 @@ namespace Core
         {
             // For example, a 0.6 s bounce with a 0.4 s lead starts the animation 0.2 s after the
             // bounce begins.
-            StartCoroutine(AnimatePlatformBeforeLanding(ReferenceKeeper.platformManager.GetTimeToNextPlatForm() - StartAnimationBeforeLandBy));
+            StartCoroutine(AnimatePlatformBeforeLanding(ReferenceKeeper.platformManager.GetTimeToNextPlatform() - StartAnimationBeforeLandBy));
         }
 
         /// <summary>

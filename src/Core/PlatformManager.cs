@@ -43,7 +43,7 @@ namespace Core
 
         public SkinData CurrentSkinData { private get; set; }
 
-        EffectsController EffectsController;
+        private EffectsController _effectsController;
 
         private void Start()
         {
@@ -72,7 +72,7 @@ namespace Core
                 }
             }
 
-            EffectsController = GameMode.instance.GetComponent<EffectsController>();
+            _effectsController = GameMode.instance.GetComponent<EffectsController>();
             // The environment scrolls at the platforms' speed.
             OnSpeedChanged += enviornmentController.updateSpeed;
 
@@ -153,11 +153,11 @@ namespace Core
                     platformComponent.UpdateSkin(CurrentSkinData.MeshData.meshesInfo);
                 }
 
-                var EffectPerformer = obtainObject.GetComponent<EffectPerformer>();
+                var effectPerformer = obtainObject.GetComponent<EffectPerformer>();
 
-                if (EffectPerformer != null)
+                if (effectPerformer != null)
                 {
-                    EffectPerformer.EffectsController = EffectsController;
+                    effectPerformer.EffectsController = _effectsController;
                 }
 
                 return obtainObject;
@@ -242,7 +242,7 @@ namespace Core
             OnSpeedChanged?.Invoke(0, 0, -_currentPlatformSpeed);
         }
 
-        public float GetTimeToNextPlatForm()
+        public float GetTimeToNextPlatform()
         {
             return timeBetweenPlatformsData.Evaluate(GetNormalizedTimeValue());
         }
@@ -297,7 +297,6 @@ namespace Core
             GameObject objToSpawn = SpawnNextPlatformObject();
 
             Transform lastPlatform = _activePlatforms[_activePlatforms.Count - 1].transform;
-            float distance = distanceBetweenPlatforms;
             Vector3 position = lastPlatform.position;
             // The first countStraightPlatformsOnStart platforms keep the previous x. After that, x
             // is set absolutely to a random side, up to the curve's current spread.
@@ -305,7 +304,7 @@ namespace Core
             {
                 position.x = (UnityEngine.Random.value > 0.5f ? 1 : -1) * UnityEngine.Random.Range(0f, distributionPlatfromData.Evaluate(GetNormalizedTimeValue()));
             }
-            position.z += distance;
+            position.z += distanceBetweenPlatforms;
             objToSpawn.transform.position = position;
             StrafeMovement strafeMovement = objToSpawn.GetComponent<StrafeMovement>();
             if (strafeMovement != null)
