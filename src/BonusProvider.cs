@@ -62,9 +62,9 @@ public class BonusProvider : MonoBehaviour
         // Chance grows along the curve with the gap; e.g. gap 5 with max 10 samples the curve at
         // 0.5, and gaps past max stay at 1.
         var probability = config.probabilityCurve.Evaluate(Mathf.Clamp01(_currentCountOfPassedPlatformsFromLastBonus /(float)config.maxDistanceBetweenBonuses));
-        var medValue = UnityEngine.Random.value;
+        var randomValue = UnityEngine.Random.value;
        
-        if(medValue < probability)
+        if(randomValue < probability)
         {
             _attachedObjectsDict.TryGetValue(platform, out var bonus);
             // A platform already holding a bonus keeps it; only its mesh is refreshed and the gap

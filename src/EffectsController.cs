@@ -17,22 +17,22 @@ public class EffectsController : MonoBehaviour
     {
         foreach (var effectData in _effectData)
         {
-            var pull = new Pool(effectData.prefab);
+            var pool = new Pool(effectData.prefab);
             // Add throws on a duplicate effect type, so each type may appear only once in the
             // list.
-            effects.Add(effectData.effectType, pull);
+            effects.Add(effectData.effectType, pool);
         }
     }
 
     public void Perform(EffectType effectType, Transform targetTransform, Vector3 offset, bool removeWhenFinished = true)
     {
-        effects.TryGetValue(effectType, out var pull);
-        if (pull == null)
+        effects.TryGetValue(effectType, out var pool);
+        if (pool == null)
         {
             Debug.Log($"Perform failed on {effectType} cause pool doesn't exist");
             return;
         }
-        var effect = pull.Obtain();
+        var effect = pool.Obtain();
         // Placed before any follow so the first frame already shows the effect at the target.
         effect.transform.position = targetTransform.position;
 
@@ -75,8 +75,8 @@ public class EffectsController : MonoBehaviour
     {
         yield return new WaitForSeconds(delay);
        
-        effects.TryGetValue(effectType, out var pull);
-        pull?.Free(effect);
+        effects.TryGetValue(effectType, out var pool);
+        pool?.Free(effect);
         var followTransform = effect.GetComponent<FollowTransform>();
         if (followTransform != null)
         {

@@ -18,7 +18,7 @@ public class SoundManager : MonoBehaviour
     private AudioClip[] ballHits;
     private AudioClip[] coinPickups;
 
-    private readonly Dictionary<SoundTitle, AudioClip> _musicsDictionary = new Dictionary<SoundTitle, AudioClip>();
+    private readonly Dictionary<SoundTitle, AudioClip> _soundsDictionary = new Dictionary<SoundTitle, AudioClip>();
     public static SoundManager Instance => instance;
 
     private void Awake()
@@ -41,7 +41,7 @@ public class SoundManager : MonoBehaviour
         foreach (var sound in _musicData)
         {
             // Add throws on a duplicate title, so each may appear once in the sound list.
-            _musicsDictionary.Add(sound.title, sound.audioClip);
+            _soundsDictionary.Add(sound.title, sound.audioClip);
         }
 
         ballHits =  GetClipsArray(ballHitsTitles);
@@ -54,7 +54,7 @@ public class SoundManager : MonoBehaviour
         var audioClips = new List<AudioClip>();
         foreach (var soundTitle in titles)
         {
-            _musicsDictionary.TryGetValue(soundTitle, out var audioClip);
+            _soundsDictionary.TryGetValue(soundTitle, out var audioClip);
             if (audioClip != null)
             {
                 audioClips.Add(audioClip);
@@ -72,7 +72,7 @@ public class SoundManager : MonoBehaviour
     }
     public void PlaySingle(SoundTitle soundTitle, float volumeScale = 1f)
     {
-        _musicsDictionary.TryGetValue(soundTitle, out var audioClip);
+        _soundsDictionary.TryGetValue(soundTitle, out var audioClip);
         if (audioClip != null)
         {
             PlaySingle(audioClip, volumeScale);
