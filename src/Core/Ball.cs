@@ -22,7 +22,7 @@ namespace Core
         private float t;
 
         private Vector3 startPosition;
-        private Vector3 currentPostion;
+        private Vector3 currentPosition;
 
         public event Action<Collider, bool> Trigger;
         public event Action BounceEnd;
@@ -67,8 +67,8 @@ namespace Core
         public void ResetDefaults()
         {
             // Centres the ball on x = 0 and keeps the current bounce phase t.
-            currentPostion.Set(0, startPosition.y + Bounce(t) * bounceAmount, 0);
-            transform.position = currentPostion;
+            currentPosition.Set(0, startPosition.y + Bounce(t) * bounceAmount, 0);
+            transform.position = currentPosition;
         }
 
         /// <summary>
@@ -94,8 +94,8 @@ namespace Core
         private void UpdatePosition()
         {
             float newXPos = inputController.GetNewPosition(transform.position).x;
-            currentPostion.Set(newXPos, startPosition.y + Bounce(t) * bounceAmount, currentPostion.z);
-            transform.position = currentPostion;
+            currentPosition.Set(newXPos, startPosition.y + Bounce(t) * bounceAmount, currentPosition.z);
+            transform.position = currentPosition;
         }
 
         private void UpdateTime()
