@@ -7,7 +7,7 @@ public class BaseGameBonus : MonoBehaviour
     [SerializeField] protected Mesh bonusMesh;
     [SerializeField] protected MeshFilter _meshFilter;
     /// <summary>
-    /// Instance is unused by the shown code; reads and writes go through the static members.
+    /// The instance is unused; reads and writes go through the static members.
     /// </summary>
     protected readonly GameDataRepository<GameDataKeys> gameDataRepository = new GameDataRepository<GameDataKeys>();
 }

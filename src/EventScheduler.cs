@@ -24,6 +24,6 @@ public class EventScheduler<T>
     private static double GetCurrentTimeInSeconds()
     {
         var startDate = new DateTime(1970, 1,1,0,0,0,DateTimeKind.Utc) ;
-        return ((DateTime.UtcNow - startDate)).TotalSeconds;
+        return (DateTime.UtcNow - startDate).TotalSeconds;
     }
 }

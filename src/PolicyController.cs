@@ -12,7 +12,7 @@ public class PolicyController : MonoBehaviour
     {
         if (uIController == null)
         {
-            Debug.Log($"uIController is null!!");
+            Debug.Log("uIController is null!!");
             return;
         }
         // A stored acceptance skips the policy screen and starts the game at once.

@@ -25,7 +25,7 @@ public class Spawner : MonoBehaviour
     {
         if (prefab == null)
         {
-            Debug.Log($"Prefab cant be null");
+            Debug.Log("Prefab cant be null");
             return;
         }
 
